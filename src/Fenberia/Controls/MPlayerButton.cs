@@ -1,0 +1,11 @@
+namespace Fenberia.Controls
+{
+    using System.Windows.Controls;
+
+    /// <summary>
+    /// Custom Button class.
+    /// </summary>
+    public class MPlayerButton : Button
+    {
+    }
+}
