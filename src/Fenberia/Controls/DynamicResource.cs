@@ -19,7 +19,7 @@ namespace Fenberia.Controls
         static DynamicResource _Instance;
         static CultureInfo _currentCultureInfo;
 
-        public static object Instance
+        public static dynamic Instance
         {
             get
             {

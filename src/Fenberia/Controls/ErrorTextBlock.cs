@@ -32,6 +32,12 @@ namespace Fenberia.Controls
         {
         }
 
+        static ErrorTextBlock()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ErrorTextBlock),
+                new FrameworkPropertyMetadata(typeof(ErrorTextBlock)));
+        }
+
         /// <summary>
         /// ErrorCode Dependency Property
         /// </summary>

@@ -9,7 +9,7 @@ using Fenberia.Data;
 using Fenberia.Data.Enums;
 using Fenberia.Data.Models;
 using Fenberia.Data.Models.Login;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Fenberia.Controls.Helpers
 {

@@ -50,7 +50,7 @@ namespace Fenberia.Controls.Helpers
                 uint errorCode = 0;
 
 
-                vcdiff_error result = VcdiffDecode(originalPath, targetPath, deltaPath, bufferSize, ref errorCode);
+                vcdiff_error result = VcdiffDecode(originalPath, deltaPath, targetPath, bufferSize, ref errorCode);
 
                 return result;
             }

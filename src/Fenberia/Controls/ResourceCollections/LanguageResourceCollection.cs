@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Fenberia.Controls;
 using Fenberia.Data.Annotations;
 using Fenberia.Data.Models;
-using Fenberia.Data.Helpers;
 
 
 namespace Fenberia.Controls.ResourceCollections

@@ -1,0 +1,9 @@
+namespace Fenberia.Controls.Converters
+{
+    public enum PreviewKeyDownType
+    {
+        StartHotKey,
+        CloseHotKey,
+        General,
+    }
+}

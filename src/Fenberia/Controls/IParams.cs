@@ -1,0 +1,10 @@
+namespace Fenberia.Controls
+{
+    /// <summary>
+    /// Content that takes its data from the dialog that opens it.
+    /// </summary>
+    public interface IParams
+    {
+        void SetParam(object parameter);
+    }
+}

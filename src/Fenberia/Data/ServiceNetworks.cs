@@ -1,0 +1,8 @@
+namespace Fenberia.Data
+{
+    public enum ServiceNetworks
+    {
+        Live,
+        QA,
+    }
+}

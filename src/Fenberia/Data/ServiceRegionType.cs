@@ -1,0 +1,10 @@
+namespace Fenberia.Data
+{
+    public enum ServiceRegionType
+    {
+        Target,
+        AuthTest,
+        AuthLive,
+        AuthGame,
+    }
+}
