@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Fenberia.Controls.Helpers;
 using Fenberia.Controls.Infrastructure;
 using GalaSoft.MvvmLight.Ioc;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Fenberia.Controls.Tests
@@ -82,14 +83,47 @@ namespace Fenberia.Controls.Tests
         }
     }
 
-    public class WebHelperTests
+    /// <summary>
+    /// Sets and removes the HTTP open command in the registry, and puts back what it held before.
+    /// </summary>
+    public class WebHelperTests : IDisposable
     {
+        private const string CommandKey = @"HTTP\shell\open\command";
+        private readonly object _Saved = Registry.ClassesRoot.OpenSubKey(CommandKey)?.GetValue(null);
+
+        public void Dispose()
+        {
+            Registry.ClassesRoot.DeleteSubKeyTree(CommandKey, false);
+            if (_Saved != null)
+            {
+                using (var key = Registry.ClassesRoot.CreateSubKey(CommandKey))
+                {
+                    key.SetValue(null, _Saved);
+                }
+            }
+        }
+
         [Fact]
         public void AntiCacheUrl_AppendsTheTimeAsAQueryParameter()
         {
             Assert.Matches(@"^https://a\.test/n\.html\?v=\d{14}$", WebHelper.AntiCacheUrl("https://a.test/n.html"));
             Assert.Matches(@"^https://a\.test/n\.html\?x=1&v=\d{14}$", WebHelper.AntiCacheUrl("https://a.test/n.html?x=1"));
             Assert.Equal("", WebHelper.AntiCacheUrl(""));
+        }
+
+        [Fact]
+        public void ABrowserIsFoundOnlyWhenTheHttpOpenCommandIsSet()
+        {
+            using (var key = Registry.ClassesRoot.CreateSubKey(CommandKey))
+            {
+                key.SetValue(null, "\"/opt/web/Browser.exe\" -url \"%1\"");
+            }
+
+            Assert.Equal("/opt/web/browser.exe", WebHelper.GetSystemDefaultBrowserPath());
+            Assert.True(WebHelper.HasSystemDefaultBrowser());
+
+            Registry.ClassesRoot.DeleteSubKeyTree(CommandKey, false);
+            Assert.False(WebHelper.HasSystemDefaultBrowser());
         }
     }
 }

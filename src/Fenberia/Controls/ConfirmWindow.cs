@@ -131,8 +131,8 @@ namespace Fenberia.Controls
         }
 
         /// <summary>
-        /// One-way only: sets the checkbox from the property. Nothing shown copies the checkbox
-        /// state back into IsNotAskAnymore.
+        /// Sets the checkbox from the property; the theme's two-way binding copies the user's tick
+        /// back into IsNotAskAnymore.
         /// </summary>
         private void SetIsNotAskAnymore(bool value)
         {

@@ -18,7 +18,7 @@ namespace Fenberia.Controls.Converters
             if (!(value is string text))
                 return value;
 
-            return CharacterCode.Replace(text, match => ((char)int.Parse(match.Groups[1].Value)).ToString());
+            return CharacterCode.Replace(text, match => char.ConvertFromUtf32(int.Parse(match.Groups[1].Value)));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

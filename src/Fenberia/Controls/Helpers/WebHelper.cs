@@ -57,12 +57,13 @@ namespace Fenberia.Controls.Helpers
         }
 
         /// <summary>
-        /// True whenever GetSystemDefaultBrowserPath returns any non-empty text.
+        /// True when GetSystemDefaultBrowserPath returns a path; its "ERROR: ..." text of a failed
+        /// lookup counts as no browser.
         /// </summary>
         public static bool HasSystemDefaultBrowser()
         {
             string browser = GetSystemDefaultBrowserPath();
-            return !string.IsNullOrEmpty(browser);
+            return !string.IsNullOrEmpty(browser) && !browser.StartsWith("ERROR:");
         }
 
         public static async Task OpenWithDefaultBrowserAsync(string url)
