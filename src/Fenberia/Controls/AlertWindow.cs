@@ -128,6 +128,9 @@ namespace Fenberia.Controls
             this.Loaded += this.OnLoaded;
             // Alerts stay out of the taskbar.
             this.ShowInTaskbar = false;
+            // The startup location counts only when set before the window is shown, so an alert
+            // with an owner is centered on it from here, not from OnLoaded.
+            this.WindowStartupLocation = WindowStartupLocation.CenterOwner;
         }
 
         /// <summary>
@@ -191,7 +194,7 @@ namespace Fenberia.Controls
             }
             else
             {
-                // Show window in selected visual window's center
+                // Already centered on the owner, as the constructor chose CenterOwner.
                 this.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             }
         }
@@ -204,10 +207,8 @@ namespace Fenberia.Controls
             // Close the window with Escape key.
             if (e.Key == Key.Escape)
             {
-                // DialogResult may only be set on a window opened with ShowDialog; on a modeless
-                // window this assignment throws.
                 e.Handled = true;
-                this.DialogResult = null;
+                this.SetDialogResult(null);
                 this.Close();
             }
         }
@@ -263,8 +264,24 @@ namespace Fenberia.Controls
         {
             // Setting DialogResult on a modal window already closes it; Close also covers the
             // modeless case.
-            this.DialogResult = true;
+            this.SetDialogResult(true);
             this.Close();
+        }
+
+        /// <summary>
+        /// Sets DialogResult, which only a window opened with ShowDialog has; on a window opened
+        /// with Show the assignment throws InvalidOperationException, and there is nothing to set.
+        /// </summary>
+        protected void SetDialogResult(bool? result)
+        {
+            try
+            {
+                this.DialogResult = result;
+            }
+            catch (InvalidOperationException)
+            {
+                // Opened with Show: Close alone ends it.
+            }
         }
 
         /// <summary>

@@ -251,9 +251,9 @@ namespace Fenberia.Controls
                             timer.Stop();
                         }
 
-                        // Expiry counts as a cancel: DialogResult false, the same outcome as
-                        // declining.
-                        DialogResult = false;
+                        // Expiry counts as a cancel: DialogResult false where the window is
+                        // modal, the same outcome as declining.
+                        SetDialogResult(false);
                         Close();
                     }
                 }, Dispatcher.CurrentDispatcher);

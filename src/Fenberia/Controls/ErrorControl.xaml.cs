@@ -44,6 +44,8 @@ namespace Fenberia.Controls
             if (!string.IsNullOrEmpty(paramData.StringValue))
             {
                 this.ErrorCodeText.Text = paramData.StringValue;
+                // Shown again, as an earlier error without a code may have collapsed it.
+                this.ErrorMessagePanel.Visibility = Visibility.Visible;
             }
             else
             {

@@ -32,6 +32,10 @@ namespace Fenberia.Controls
 
         private bool _isWork;
         private TextBlock _PartTextBlock;
+        /// <summary>
+        /// The Uri that MakeText last made from HyperlinkText, so it is remade when that changes.
+        /// </summary>
+        private Uri _HyperlinkTextUri;
 
         public HyperlinkTextBlock()
         {
@@ -149,13 +153,17 @@ namespace Fenberia.Controls
                 }
                 else
                 {
-                    // Every "%s" becomes HyperlinkText. When Uri is unset, HyperlinkText itself is
-                    // parsed as the address.
+                    // Every "%s" becomes HyperlinkText. When Uri is unset, or was made here from an
+                    // earlier HyperlinkText, HyperlinkText itself is parsed as the address; words
+                    // that are no absolute address leave it unset.
                     if (Text.Contains("%s"))
                     {
                         var resultText = Text.Replace("%s", HyperlinkText);
-                        if (Uri == null)
-                            Uri = new Uri(HyperlinkText);
+                        if (Uri == null || ReferenceEquals(Uri, _HyperlinkTextUri))
+                        {
+                            Uri.TryCreate(HyperlinkText, UriKind.Absolute, out _HyperlinkTextUri);
+                            Uri = _HyperlinkTextUri;
+                        }
                         SetHyperlinkToPartTextBlock(resultText, HyperlinkText, HyperlinkText, Uri);
                     }
                     else
@@ -179,9 +187,13 @@ namespace Fenberia.Controls
             {
                 if (string.IsNullOrEmpty(sourceText))
                     return;
-                // If findText is absent, IndexOf gives -1 and Substring throws. The catch logs it,
-                // and only the runs added before the throw remain.
+                // If findText is absent, the text is shown as it is, with no link.
                 var findIdx = sourceText.IndexOf(findText, StringComparison.Ordinal);
+                if (findIdx < 0)
+                {
+                    _PartTextBlock.Inlines.Add(new Run(sourceText));
+                    return;
+                }
                 var startText = sourceText.Substring(0, findIdx);
                 var endText = sourceText.Substring(findIdx + findText.Length);
                 _PartTextBlock.Inlines.Add(new Run(startText));
@@ -199,10 +211,12 @@ namespace Fenberia.Controls
 
         /// <summary>
         /// Opens the control's Uri property, not the Hyperlink's NavigateUri. The two match when
-        /// the link was built here.
+        /// the link was built here. Without a Uri there is nothing to open.
         /// </summary>
         private void Link_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
+            if (Uri == null)
+                return;
             if (CreateSsoUriFunc != null)
             {
                 // Read the dependency property on the UI thread before handing work to the thread
@@ -210,8 +224,16 @@ namespace Fenberia.Controls
                 var uri = Uri.AbsoluteUri;
                 Task.Run(async () =>
                 {
-                    uri = await CreateSsoUriFunc(uri);
-                    Process.Start(new ProcessStartInfo(uri));
+                    // Nothing awaits this task, so a failure is logged here or it would be lost.
+                    try
+                    {
+                        uri = await CreateSsoUriFunc(uri);
+                        Process.Start(new ProcessStartInfo(uri));
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Instance.Error(ex);
+                    }
                 });
             }
             else

@@ -171,11 +171,12 @@ namespace Fenberia.Controls
             (d as StateImage)?.SetSource((ImageSource) e.NewValue);
         }
 
+        /// <summary>
+        /// A new strip needs the frame size, clip and offset worked out again; null clears it.
+        /// </summary>
         private void SetSource(ImageSource value)
         {
-            if (Source == null || ImageRender == null)
-                return;
-            ImageRender.Source = value;
+            UpdateUI();
         }
 
         #endregion

@@ -125,7 +125,7 @@ namespace Fenberia.Controls
                 // Add the old value pointscale to the new x data position.
                 this._Popup.HorizontalOffset += pointScale;
             }
-            else if (newValue < oldValue && oldValue != Maximum)
+            else if (newValue < oldValue && newValue != Minimum)
             {
                 // Control boundary
                 // Subtract the old value pointscale to the new x data position.

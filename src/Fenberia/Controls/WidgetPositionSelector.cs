@@ -685,14 +685,17 @@ namespace Fenberia.Controls {
                 rectDiffWidgetZone.Y = _WidgetZoneRectBackup.Top - diffHeightThisWidget;
             } else if (_DraggingResizeHandle == ResizeHandleLeft) {
                 // Leftの幅を制御するのはカレントサイズ。
-                rectDiffWidgetZone.Width = _WidgetZoneRectBackup.Width - diff.X;
+                rectDiffWidgetZone.Width = CutWithMinMax(_WidgetZoneRectBackup.Width - diff.X, minSize.Width, maxSize.Width);
                 //  コントロールのサイズが変わっても右端を基準に動く
+                rectDiffWidgetZone.Width = Math.Min(rectDiffWidgetZone.Width, _WidgetZoneRectBackup.Right);
 
                 // Xの基準点はカレントX。リサイズに伴って、左辺もドラッグされた左辺と共に移動する。
-                rectDiffWidgetZone.X = _WidgetZoneRectBackup.Left + diff.X;
+                // As with Top, the right edge stays fixed and X moves by as much as the width grew.
+                rectDiffWidgetZone.X = _WidgetZoneRectBackup.Right - rectDiffWidgetZone.Width;
             } else if (_DraggingResizeHandle == ResizeHandleRight) {
                 // Rightの幅を制御するのはカレントサイズ。
-                rectDiffWidgetZone.Width = _WidgetZoneRectBackup.Width + diff.X;
+                rectDiffWidgetZone.Width = CutWithMinMax(_WidgetZoneRectBackup.Width + diff.X, minSize.Width, maxSize.Width);
+                rectDiffWidgetZone.Width = Math.Min(rectDiffWidgetZone.Width, netBoundRect.Width - rectDiffWidgetZone.X);
 
                 // Xの基準点はカレントX
             } else if (_DraggingResizeHandle == ResizeHandleLeftTop) {
@@ -704,42 +707,43 @@ namespace Fenberia.Controls {
                     rectDiffWidgetZone = BoundKeeper.ResizeKeepingAspectRatio(this._WidgetZoneRectBackup, netBoundRect, MinPhysicalSize, MaxPhysicalSize, AnchorPoint.LeftTop, diff);
                 } else {
                     // 幅・高さの制御はカレントサイズを制御する。
-                    rectDiffWidgetZone.Width = _WidgetZoneRectBackup.Width - diff.X;
-                    rectDiffWidgetZone.Height = _WidgetZoneRectBackup.Height - diff.Y;
+                    // Each side is held as the Left, Right, Top and Bottom branches hold it.
+                    rectDiffWidgetZone.Width = Math.Min(CutWithMinMax(_WidgetZoneRectBackup.Width - diff.X, minSize.Width, maxSize.Width), _WidgetZoneRectBackup.Right);
+                    rectDiffWidgetZone.Height = Math.Min(CutWithMinMax(_WidgetZoneRectBackup.Height - diff.Y, minSize.Height, maxSize.Height), _WidgetZoneRectBackup.Bottom);
 
                     // XとYは座標のダイレクト操作。動きは等速。
-                    rectDiffWidgetZone.X = _WidgetZoneRectBackup.Left + diff.X;
-                    rectDiffWidgetZone.Y = _WidgetZoneRectBackup.Top + diff.Y;
+                    rectDiffWidgetZone.X = _WidgetZoneRectBackup.Right - rectDiffWidgetZone.Width;
+                    rectDiffWidgetZone.Y = _WidgetZoneRectBackup.Bottom - rectDiffWidgetZone.Height;
                 }
             } else if (_DraggingResizeHandle == ResizeHandleRightTop) {
                 if (KeepAspectRatio) {
                     rectDiffWidgetZone = BoundKeeper.ResizeKeepingAspectRatio(this._WidgetZoneRectBackup, netBoundRect, MinPhysicalSize, MaxPhysicalSize, AnchorPoint.RightTop, diff);
                 } else {
                     // 幅・高さの制御はカレントサイズを制御する。
-                    rectDiffWidgetZone.Width = _WidgetZoneRectBackup.Width + diff.X;
-                    rectDiffWidgetZone.Height = _WidgetZoneRectBackup.Height - diff.Y;
+                    rectDiffWidgetZone.Width = Math.Min(CutWithMinMax(_WidgetZoneRectBackup.Width + diff.X, minSize.Width, maxSize.Width), netBoundRect.Width - rectDiffWidgetZone.X);
+                    rectDiffWidgetZone.Height = Math.Min(CutWithMinMax(_WidgetZoneRectBackup.Height - diff.Y, minSize.Height, maxSize.Height), _WidgetZoneRectBackup.Bottom);
 
                     // Y座標のダイレクト操作。動きは等速。
-                    rectDiffWidgetZone.Y = _WidgetZoneRectBackup.Top + diff.Y;
+                    rectDiffWidgetZone.Y = _WidgetZoneRectBackup.Bottom - rectDiffWidgetZone.Height;
                 }
             } else if (_DraggingResizeHandle == ResizeHandleLeftBottom) {
                 if (KeepAspectRatio) {
                     rectDiffWidgetZone = BoundKeeper.ResizeKeepingAspectRatio(this._WidgetZoneRectBackup, netBoundRect, MinPhysicalSize, MaxPhysicalSize, AnchorPoint.LeftBottom, diff);
                 } else {
                     // 幅・高さの制御はカレントサイズを制御する。
-                    rectDiffWidgetZone.Width = _WidgetZoneRectBackup.Width - diff.X;
-                    rectDiffWidgetZone.Height = _WidgetZoneRectBackup.Height + diff.Y;
+                    rectDiffWidgetZone.Width = Math.Min(CutWithMinMax(_WidgetZoneRectBackup.Width - diff.X, minSize.Width, maxSize.Width), _WidgetZoneRectBackup.Right);
+                    rectDiffWidgetZone.Height = Math.Min(CutWithMinMax(_WidgetZoneRectBackup.Height + diff.Y, minSize.Height, maxSize.Height), netBoundRect.Height - rectDiffWidgetZone.Y);
 
                     // X座標のダイレクト操作。動きは等速。
-                    rectDiffWidgetZone.X = _WidgetZoneRectBackup.Left + diff.X;
+                    rectDiffWidgetZone.X = _WidgetZoneRectBackup.Right - rectDiffWidgetZone.Width;
                 }
             } else if (_DraggingResizeHandle == ResizeHandleRightBottom) {
                 if (KeepAspectRatio) {
                     rectDiffWidgetZone = BoundKeeper.ResizeKeepingAspectRatio(this._WidgetZoneRectBackup, netBoundRect, MinPhysicalSize, MaxPhysicalSize, AnchorPoint.RightBottom, diff);
                 } else {
                     // 幅・高さの制御はカレントサイズを制御する。
-                    rectDiffWidgetZone.Width = _WidgetZoneRectBackup.Width + diff.X;
-                    rectDiffWidgetZone.Height = _WidgetZoneRectBackup.Height + diff.Y;
+                    rectDiffWidgetZone.Width = Math.Min(CutWithMinMax(_WidgetZoneRectBackup.Width + diff.X, minSize.Width, maxSize.Width), netBoundRect.Width - rectDiffWidgetZone.X);
+                    rectDiffWidgetZone.Height = Math.Min(CutWithMinMax(_WidgetZoneRectBackup.Height + diff.Y, minSize.Height, maxSize.Height), netBoundRect.Height - rectDiffWidgetZone.Y);
                 }
             }
 
@@ -812,6 +816,11 @@ namespace Fenberia.Controls {
         /// WidgetRectMoved.
         /// </summary>
         private void FeOnMouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
+            // A release without a press on the zone, such as one pressed outside it, moves nothing.
+            if (_IsDragging == false) {
+                return;
+            }
+
             // Positions come from GetPosition(null) here and in the press and move handlers. Only
             // the difference from _DragStartPosition is used, so the reference frame cancels out.
             var pos = e.GetPosition(null);

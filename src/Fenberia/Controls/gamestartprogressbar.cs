@@ -11,7 +11,7 @@ namespace Fenberia.Controls
         internal const string PART_IndicatorName = "PART_Indicator";
         internal const string PART_IndicatorTitleName = "PART_IndicatorTitle";
         internal Grid PartIndicator;
-        internal ContentControl PartIndicatorTitle;
+        internal FrameworkElement PartIndicatorTitle;
         public static readonly DependencyProperty ValueProperty;
         public static readonly DependencyProperty MinimumProperty;
         public static readonly DependencyProperty MaximumProperty;
@@ -101,7 +101,8 @@ namespace Fenberia.Controls
             base.OnApplyTemplate();
 
             PartIndicator = GetTemplateChild(PART_IndicatorName) as Grid;
-            PartIndicatorTitle = GetTemplateChild(PART_IndicatorTitleName) as ContentControl;
+            // Any element will do for the title part: the declared Grid, or a ContentControl.
+            PartIndicatorTitle = GetTemplateChild(PART_IndicatorTitleName) as FrameworkElement;
 
             if (PartIndicator is null || PartIndicatorTitle is null)
                 return;

@@ -77,7 +77,6 @@ namespace Fenberia.Controls.Helpers
                 placementTarget.WindowState = WindowState.Normal;
             }
 
-            _ReturnObjectTCS = new TaskCompletionSource<object>();
             // The fresh key asks the locator for a separate keyed instance on every call.
             if (!(ServiceLocator.Current.GetInstance(openType, Guid.NewGuid().ToString()) is FrameworkElement content))
                 return Task.FromResult<object>(null);
@@ -106,6 +105,9 @@ namespace Fenberia.Controls.Helpers
             _NonTopmostPopup.PlacementTarget = placementTarget;
             _NonTopmostPopup.AllowsTransparency = true;
             _NonTopmostPopup.IsOpen = true;
+            // Set only once the popup is open, so a request that fails before it does not block
+            // every later one.
+            _ReturnObjectTCS = new TaskCompletionSource<object>();
 
             _NonTopmostPopup.KeyDown += NonTopmoustPopupKeyDown;
             // The handler is registered with Application.Current as recipient and removes itself
@@ -151,12 +153,16 @@ namespace Fenberia.Controls.Helpers
             // Returns when nothing is pending, so a second completion (Escape plus a message) does
             // not call SetResult twice, which would throw.
             if (_ReturnObjectTCS == null) { return; }
-            _ReturnObjectTCS.SetResult(result);
+            var returnObjectTCS = _ReturnObjectTCS;
             _NonTopmostPopup.IsOpen = false;
             _NonTopmostPopup.KeyDown -= NonTopmoustPopupKeyDown;
-            // Clearing both fields lets the next popup open.
+            // Escape closes without a message, so the message handler is removed here as well.
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Unregister<CommonData>(Application.Current, CommonDataHandler);
+            // Clearing both fields lets the next popup open, also from a continuation that
+            // SetResult runs inline, which is why the result is set last.
             _ReturnObjectTCS = null;
             _NonTopmostPopup = null;
+            returnObjectTCS.SetResult(result);
         }
 
         /// <summary>

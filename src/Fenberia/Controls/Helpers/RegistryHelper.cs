@@ -58,9 +58,11 @@ namespace Fenberia.Controls.Helpers
 
             var    registrySubKey = Path.Combine(Software, registryRoot, registryKey);
             // A missing key or value yields null.
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey(registrySubKey);
-            var    registryValue = rk?.GetValue(valueName);
-            return registryValue;
+            using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(registrySubKey))
+            {
+                var    registryValue = rk?.GetValue(valueName);
+                return registryValue;
+            }
         }
 
         public static bool CreateInstalledGameToRegistry(string gameId, string serviceRegionRegistryRoot, string path)
@@ -87,10 +89,12 @@ namespace Fenberia.Controls.Helpers
 
             var    registrySubKey = Path.Combine(Software, registryRoot, registryKey);
             // The key is opened writable, or created with its parents when missing.
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey(registrySubKey, true) ?? Registry.LocalMachine.CreateSubKey(registrySubKey, RegistryKeyPermissionCheck.ReadWriteSubTree);
-            if (rk == null) throw new NullReferenceException("The key is null.");
-            // ExpandString lets %VARIABLES% in the path expand, which GetValue does by default.
-            rk.SetValue(valueName, path, RegistryValueKind.ExpandString);
+            using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(registrySubKey, true) ?? Registry.LocalMachine.CreateSubKey(registrySubKey, RegistryKeyPermissionCheck.ReadWriteSubTree))
+            {
+                if (rk == null) throw new NullReferenceException("The key is null.");
+                // ExpandString lets %VARIABLES% in the path expand, which GetValue does by default.
+                rk.SetValue(valueName, path, RegistryValueKind.ExpandString);
+            }
             return true;
         }
 
@@ -111,9 +115,11 @@ namespace Fenberia.Controls.Helpers
 
 
             var    registrySubKey = Path.Combine(Software, registryRoot, registryKey, ShortCuts);
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey(registrySubKey, true) ?? Registry.LocalMachine.CreateSubKey(registrySubKey, RegistryKeyPermissionCheck.ReadWriteSubTree);
-            if (rk == null) return false;
-            rk.SetValue(valueName, path, RegistryValueKind.ExpandString);
+            using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(registrySubKey, true) ?? Registry.LocalMachine.CreateSubKey(registrySubKey, RegistryKeyPermissionCheck.ReadWriteSubTree))
+            {
+                if (rk == null) return false;
+                rk.SetValue(valueName, path, RegistryValueKind.ExpandString);
+            }
             return true;
         }
 
@@ -132,9 +138,11 @@ namespace Fenberia.Controls.Helpers
                 throw new ArgumentException("startupFilePath is blank!");
             }
 
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey(SoftwareMicrosoftWindowsCurrentversionRun, true);
-            // When the Run key cannot be found, nothing is written and no error is raised.
-            rk?.SetValue(appName, startupFilePath);
+            using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(SoftwareMicrosoftWindowsCurrentversionRun, true))
+            {
+                // When the Run key cannot be found, nothing is written and no error is raised.
+                rk?.SetValue(appName, startupFilePath);
+            }
         }
 
         public static void UnregisterInStartup(string appName)
@@ -144,11 +152,13 @@ namespace Fenberia.Controls.Helpers
                 throw new ArgumentException("appName is blank!");
             }
 
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey(SoftwareMicrosoftWindowsCurrentversionRun, true);
-            if (rk == null) return;
-            // DeleteValue throws for an absent name, so an absent value is left as a no-op.
-            if (rk.GetValue(appName) == null) return;
-            rk.DeleteValue(appName);
+            using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(SoftwareMicrosoftWindowsCurrentversionRun, true))
+            {
+                if (rk == null) return;
+                // DeleteValue throws for an absent name, so an absent value is left as a no-op.
+                if (rk.GetValue(appName) == null) return;
+                rk.DeleteValue(appName);
+            }
         }
     }
 }

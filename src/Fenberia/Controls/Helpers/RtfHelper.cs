@@ -22,9 +22,9 @@ namespace Fenberia.Controls.Helpers
 
             try
             {
-                // File.Open with only a mode asks for read-write access with no sharing, so a
-                // read-only or in-use file ends in the catch.
-                using (FileStream fs = File.Open(rtfPath, FileMode.Open))
+                // Opened for reading only, so a read-only file or one in a folder the user cannot
+                // write still loads.
+                using (FileStream fs = File.OpenRead(rtfPath))
                 {
                     textRange.Load(fs, DataFormats.Rtf);
                     // Setting Text replaces the whole range with plain text, dropping the RTF
